@@ -39,8 +39,8 @@ public class Crouch : MonoBehaviour
         slope = GetComponent<Slope>();
         cameraTransform = Camera.main.transform;
         cameraPosition = transform.Find("CameraPosition");
-        cameraStartPos = transform.Find("CameraStartPosition").position;
-        cameraTargetPos = transform.Find("CameraCrouchTargetPosition").position;
+        cameraStartPos = transform.Find("CameraStartPosition").localPosition;
+        cameraTargetPos = transform.Find("CameraCrouchTargetPosition").localPosition;
     }
     void Update()
     {

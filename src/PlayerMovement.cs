@@ -97,6 +97,7 @@ public class PlayerMovement : MonoBehaviour
         MyInput(); // Überprüfung der Tastatureingaben
         ControlDrag(); // Steuerung der Reibung
         ControlSpeed(); // Steuerung der Geschwindigkeit
+        Freeze(); // Stillstand während des Greifhakens
         State(); // Steuerung der Zustände des Spielers
 
         // Überprüfung, ob der Spieler springen möchte und auf dem Boden ist

@@ -90,8 +90,8 @@ public class Sliding : MonoBehaviour
 
         // Child transforms with these exact names must exist; the two camera positions are read
         // once here and not tracked afterwards.
-        cameraStartPos = transform.Find("CameraStartPosition").position; // Startposition der Kamera
-        cameraSlideTargetPos = transform.Find("CameraSlideTargetPosition").position; // Zielposition der Kamera fürs Rutschen
+        cameraStartPos = transform.Find("CameraStartPosition").localPosition; // Startposition der Kamera
+        cameraSlideTargetPos = transform.Find("CameraSlideTargetPosition").localPosition; // Zielposition der Kamera fürs Rutschen
         cameraPosition = transform.Find("CameraPosition");
     }
 
