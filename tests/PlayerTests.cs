@@ -100,6 +100,7 @@ public class PlayerTests
         Assert.Equal("sliding", Movement.state);
         Assert.Equal(0.5f, Height);
         Assert.True(Camera.main.fieldOfView > 70f);
+        Assert.True(player.transform.Find("CameraPosition").localPosition.y < 0f);
 
         Run("60 w");
         Assert.False(Movement.isSliding || Movement.isCrouching);
