@@ -76,7 +76,7 @@ public static class Scene
 
     private static LayerMask Mask(string layer) => 1 << LayerMask.NameToLayer(layer);
 
-    private static void Set(Component component, params (string field, object value)[] values)
+    public static void Set(Component component, params (string field, object value)[] values)
     {
         foreach (var (field, value) in values)
         {

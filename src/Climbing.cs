@@ -95,6 +95,7 @@ public class Climbing : MonoBehaviour
 
     private IEnumerator MoveCameraEnd()
     {
+        while (cameraStepOne) yield return null;
 
         if (!cameraStepOne)
         {

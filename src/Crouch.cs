@@ -55,7 +55,7 @@ public class Crouch : MonoBehaviour
         {
             StartCoroutine(CrouchStand());
         }
-        else if(inputManager.GetPlayerJumped() && FootCrouch() && !slope.OnSlope() && !playerMovement.isSprinting
+        else if(inputManager.GetPlayerJumped() && !duringCrouchAnimation && FootCrouch() && !slope.OnSlope() && !playerMovement.isSprinting
              && playerMovement.isCrouching && !playerMovement.isSliding)
         {
             StartCoroutine(CrouchStand());

@@ -53,7 +53,7 @@ public class Grappling : MonoBehaviour
 
     private void StartGrapple()
     {
-        if (grapplingCdTimer > 0) return;
+        if (grapplingCdTimer > 0 || grappling) return;
 
         grappling = true;
 

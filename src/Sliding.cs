@@ -145,7 +145,7 @@ public class Sliding : MonoBehaviour
         playerMovement.isSprinting = false;
 
 
-        StartCoroutine(SlideAnimationDown());
+        StartCoroutine(nameof(SlideAnimationDown));
 
         slideTimer = maxSlideTime;
     }
@@ -246,6 +246,8 @@ public class Sliding : MonoBehaviour
             yield break; // End Coroutine
         }
 
+        // A down animation still running would finish after this one and leave the slide height.
+        StopCoroutine(nameof(SlideAnimationDown));
         duringSlideAnimation = true;
 
         float timeElapsed = 0f; // Verstrichene Zeit

@@ -17,7 +17,7 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         private static readonly List<(MonoBehaviour target, string method, double due)> invokes = new List<(MonoBehaviour, string, double)>();
-        private static readonly List<(MonoBehaviour owner, IEnumerator routine)> coroutines = new List<(MonoBehaviour, IEnumerator)>();
+        private static readonly List<(MonoBehaviour owner, IEnumerator routine, string name)> coroutines = new List<(MonoBehaviour, IEnumerator, string)>();
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         private static double time, fixedTime;
 
@@ -52,6 +52,7 @@ namespace UnityEngine
 
             foreach (var coroutine in coroutines.ToList())
             {
+                if (!coroutines.Contains(coroutine)) continue;
                 if (coroutine.owner.destroyed || !coroutine.routine.MoveNext()) coroutines.Remove(coroutine);
             }
 
@@ -91,10 +92,13 @@ namespace UnityEngine
         }
 
         // Runs the routine at once up to its first yield; each later step runs once a frame, after Update.
-        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        // A routine started by name can be stopped by that name.
+        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name = null)
         {
-            if (routine.MoveNext()) coroutines.Add((owner, routine));
+            if (routine.MoveNext()) coroutines.Add((owner, routine, name));
         }
+
+        internal static void StopCoroutine(MonoBehaviour owner, string name) => coroutines.RemoveAll(c => c.owner == owner && c.name == name);
 
         internal static void Invoke(MonoBehaviour target, string method, float delay) => invokes.Add((target, method, time + delay));
 

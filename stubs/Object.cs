@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -116,6 +117,11 @@ namespace UnityEngine
         internal bool started, enabledCalled;
 
         public void StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+
+        public void StartCoroutine(string methodName) =>
+            Engine.StartCoroutine(this, (IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null), methodName);
+
+        public void StopCoroutine(string methodName) => Engine.StopCoroutine(this, methodName);
 
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
     }

@@ -79,6 +79,11 @@ public class PlayerTests
         Assert.False(Movement.isCrouching);
         Assert.Equal(2f, Height);
         Assert.Equal(1f, Position.y, 2);
+
+        // Jump while the stand-up animation runs starts no second one.
+        Run("30 c", "1", "1 c", "1 space", "30");
+        Assert.False(Movement.isCrouching);
+        Assert.Equal(2f, Height);
     }
 
     [Fact]
@@ -123,6 +128,10 @@ public class PlayerTests
         Run("10", "30 w", "30 w shift", "10 w c", "10 w space");
         Assert.False(Movement.isSliding);
         Assert.True(Velocity.y > 0f && Position.y > 1.2f);
+
+        // The slide's down animation, cut short by the jump, does not finish later.
+        Run("60");
+        Assert.Equal(2f, Height);
     }
 
     [Fact]
@@ -153,6 +162,12 @@ public class PlayerTests
         Assert.False(climbing.isClimbing);
         Assert.Equal(0f, climbing.tilt);
         Assert.True(Position.z > 2.1f);
+
+        // A tilt still rising when the climb ends is brought back down after it.
+        Scene.Set(climbing, ("camTiltTime", 0.6f));
+        Run("at 30 1 0", "10", "1 space", "150");
+        Assert.Equal(0f, climbing.tilt);
+        Assert.False(climbing.camIsMoving);
     }
 
     [Fact]
@@ -182,7 +197,8 @@ public class PlayerTests
         Assert.True(Grappling.grappling);
         Assert.False(Grappling.lr.enabled);
 
-        Run("20", "1 e");
+        // A second press during the delay is ignored and does not push the cooldown back.
+        Run("11", "1 e", "9", "1 e");
         Assert.False(Grappling.grappling || Movement.freeze);
 
         Run("60", "1 e");
