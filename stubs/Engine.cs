@@ -102,7 +102,7 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour target, string method, float delay) => invokes.Add((target, method, time + delay));
 
-        internal static void Send(MonoBehaviour target, string message, params object[] args)
+        internal static object Send(MonoBehaviour target, string message, params object[] args)
         {
             Type type = target.GetType();
             if (!messages.TryGetValue((type, message), out MethodInfo method))
@@ -110,7 +110,7 @@ namespace UnityEngine
                 method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 messages[(type, message)] = method;
             }
-            method?.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
+            return method?.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
         }
 
         private static void SendAll(string message)

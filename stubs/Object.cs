@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -118,8 +117,7 @@ namespace UnityEngine
 
         public void StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
-        public void StartCoroutine(string methodName) =>
-            Engine.StartCoroutine(this, (IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null), methodName);
+        public void StartCoroutine(string methodName) => Engine.StartCoroutine(this, (IEnumerator)Engine.Send(this, methodName), methodName);
 
         public void StopCoroutine(string methodName) => Engine.StopCoroutine(this, methodName);
 
