@@ -8,7 +8,6 @@
  * short delay and clears itself on the next collision or after a fixed timeout.
  */
 using UnityEngine;
-using UnityEngine.Rendering;
 
 public class PlayerMovement : MonoBehaviour
 {

@@ -208,9 +208,3 @@ namespace UnityEngine
         private static Vector3 Vector(float[] a) => new Vector3(a[0], a[1], a[2]);
     }
 }
-
-namespace UnityEngine.Rendering
-{
-    // src/PlayerMovement.cs imports this namespace and uses nothing of it.
-    internal static class RenderingNamespace { }
-}
