@@ -68,20 +68,20 @@ public class Crouch : MonoBehaviour
     private bool FootCrouch()
     {
         float detectionDistance = capsuleCollider.height + 1f;
-        if (Physics.Raycast(cameraTransform.transform.position, Vector3.down, out RaycastHit hit, detectionDistance, groundMask))
+        if (Physics.Raycast(cameraTransform.position, Vector3.down, out RaycastHit hit, detectionDistance, groundMask))
         {
-            Debug.DrawRay(cameraTransform.transform.position, Vector3.down * detectionDistance, Color.green);
+            Debug.DrawRay(cameraTransform.position, Vector3.down * detectionDistance, Color.green);
             return true;
         }
         else
         {
-            Debug.DrawRay(cameraTransform.transform.position, Vector3.down * detectionDistance, Color.green);
+            Debug.DrawRay(cameraTransform.position, Vector3.down * detectionDistance, Color.green);
             return false;
         }
     }
     private IEnumerator CrouchStand()
     {
-        if (playerMovement.isCrouching && Physics.Raycast(cameraTransform.transform.position, Vector3.up, 1f)) yield break;
+        if (playerMovement.isCrouching && Physics.Raycast(cameraTransform.position, Vector3.up, 1f)) yield break;
 
         duringCrouchAnimation = true;
 

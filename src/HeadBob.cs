@@ -38,17 +38,17 @@ public class HeadBob : MonoBehaviour
                                        playerMovement.state == "sprint" ? sprintBobSpeed :
                                        playerMovement.state == "walk" ? walkBobSpeed : 0);
 
-            cameraTransform.transform.localPosition = new Vector3(
-                cameraTransform.transform.localPosition.x,
+            cameraTransform.localPosition = new Vector3(
+                cameraTransform.localPosition.x,
                 Mathf.Sin(timer) * (playerMovement.state == "crouch" ? crouchBobAmout :
                                     playerMovement.state == "sprint" ? sprintBobAmout :
                                     playerMovement.state == "walk" ? walkBobAmout : 0),
-                cameraTransform.transform.localPosition.z
+                cameraTransform.localPosition.z
             );
         }
         else
         {
-            cameraTransform.transform.localPosition = new Vector3(cameraTransform.transform.localPosition.x, 0, cameraTransform.transform.localPosition.z);
+            cameraTransform.localPosition = new Vector3(cameraTransform.localPosition.x, 0, cameraTransform.localPosition.z);
         }
     }
 }

@@ -128,7 +128,7 @@ public class Sliding : MonoBehaviour
             cam.fieldOfView = Mathf.Lerp(cam.fieldOfView, fov, slidingfovTime * Time.deltaTime);
         }
 
-        if (playerMovement.isSliding) Debug.DrawRay(cameraPosition.transform.position, cameraPosition.transform.up * raycastDistance, raycastColor); // Draw raycast upward
+        if (playerMovement.isSliding) Debug.DrawRay(cameraPosition.position, cameraPosition.up * raycastDistance, raycastColor); // Draw raycast upward
     }
 
     private void FixedUpdate()
@@ -240,7 +240,7 @@ public class Sliding : MonoBehaviour
     {
         // A hit within raycastDistance straight up from the camera sends the player into a crouch
         // instead, leaving the collider at its slide height and center.
-        if (Physics.Raycast(cameraTransform.transform.position, Vector3.up, raycastDistance))
+        if (Physics.Raycast(cameraTransform.position, Vector3.up, raycastDistance))
         {
             StartCoroutine(SlideAnimationCrouch()); // wenn Obstacle dann crouch Animation
             yield break; // End Coroutine
