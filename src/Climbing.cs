@@ -60,8 +60,7 @@ public class Climbing : MonoBehaviour
         while (elapsedTimeMove < lerpDuration)
         {
             float t = elapsedTimeMove / lerpDuration;
-            Vector3 newPosition = Vector3.Lerp(startPosition, targetPosition, t);
-            transform.position = newPosition;
+            transform.position = Vector3.Lerp(startPosition, targetPosition, t);
 
             elapsedTimeMove += Time.deltaTime;
             yield return null;
