@@ -96,22 +96,18 @@ public class Climbing : MonoBehaviour
     {
         while (cameraStepOne) yield return null;
 
-        if (!cameraStepOne)
+        cameraStepTwo = true;
+        float elapsedTime = 0f;
+
+        while (elapsedTime < camTiltTime * 2)
         {
-            cameraStepTwo = true;
-            float elapsedTime = 0f;
-
-            while (elapsedTime < camTiltTime * 2)
-            {
-                float t = elapsedTime / camTiltTime;
-                tilt = Mathf.Lerp(camTilt, 0f, t);
-                elapsedTime += Time.deltaTime;
-                yield return null;
-            }
-            cameraStepTwo = false;
-            camIsMoving = false;
+            float t = elapsedTime / camTiltTime;
+            tilt = Mathf.Lerp(camTilt, 0f, t);
+            elapsedTime += Time.deltaTime;
+            yield return null;
         }
-
+        cameraStepTwo = false;
+        camIsMoving = false;
     }
     private void cameraMove()
     {
